@@ -1,0 +1,17 @@
+namespace MetroNote
+{
+    public class FontSizeItem
+    {
+        public string Description
+        {
+            get;
+            set;
+        }
+
+        public FontSize Size
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace MetroNote
+{
+    public class SyncPeriodItem
+    {
+        public string Description
+        {
+            get;
+            set;
+        }
+
+        public int Period
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace MetroNote
+{
+    public class VisibleNoteFilterItem
+    {
+        public string Description
+        {
+            get;
+            set;
+        }
+
+        public VisibleNoteState State
+        {
+            get;
+            set;
+        }
+    }
+}
