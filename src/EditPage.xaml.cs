@@ -9,6 +9,7 @@
  */
 using System;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
@@ -77,7 +78,9 @@ namespace MetroNote
 			// With no Key a blank note is created, so opening the page without a key starts a new
 			// note.
 			string key = "";
-			if (!NavigationContext.QueryString.TryGetValue ("Key", out key))
+			if (note != null)
+				key = note.Key;
+			else if (!NavigationContext.QueryString.TryGetValue ("Key", out key))
 				key = App.ViewModel.CreateNote ();
 
 			note = App.ViewModel.GetNote (key);
@@ -91,6 +94,8 @@ namespace MetroNote
 
 			SetNoteUnreadDebug (note);
 			DataContext = note;
+			ContentViewer.FontSize = ContentEditor.FontSize = App.Settings.FontSize;
+			ContentViewer.Background = new SolidColorBrush (App.Settings.ViewerBackgroundColor ? Colors.White : Colors.Black);
 			SetPinButtonIcon ();
 			SetTrashIcon ();
 		}
@@ -233,7 +238,7 @@ namespace MetroNote
 			// only marks it deleted, and otherwise a dirty note is saved and, with automatic sync
 			// on, a refresh starts. For example, clearing a note that was backed up leaves it in
 			// the trash instead of expunging it.
-			if (note.Content == "" && note.BackupContent == "") {
+			if (note.Content == "" && string.IsNullOrEmpty (note.BackupContent)) {
 				App.ViewModel.ExpungeNote (note);
 			} else if (note.Content == "") {
 				note.Deleted = true;
@@ -243,8 +248,9 @@ namespace MetroNote
 				if (App.Settings.AutomaticSync)
 					App.ViewModel.StartNoteIndexRefresh ();
 			}
-			// OnNavigatedTo sets the note again when the page is shown once more.
-			note = null;
+			// Going back leaves the note; going on to its tags or details keeps it for OnNavigatedTo.
+			if (e.NavigationMode == NavigationMode.Back)
+				note = null;
 		}
 
 		private void Details_Click (object sender, EventArgs e)

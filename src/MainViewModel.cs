@@ -216,8 +216,7 @@ namespace MetroNote
 
         private void createWelcomeTag(Note note, string description)
         {
-            Tag tag = Tag.GetNewTag(note);
-            tag.Description = description;
+            note.tags.Add(description);
             this.AddTagsFromNote(note);
         }
 
@@ -519,7 +518,7 @@ namespace MetroNote
             {
                 // Handle this note as a merge with a locally existing note
                 localNote.Merge(remoteNote);
-                AddTagsFromNote(remoteNote);
+                AddTagsFromNote(localNote);
             }
             else
             {

@@ -21,6 +21,7 @@ namespace MetroNote
         public const string SETTING_VIEWER_OR_EDITOR_FIRST = "viewerOrEditorFirst";
         public const int AUTOMATIC_SYNC_PERIOD = 20;//minutes
         public const string SETTING_INSTALL_DATE = "installDate";
+        public const string SETTING_VISIBLE_NOTES = "visibleNotes";
 
         private IsolatedStorageSettings isoSettings = IsolatedStorageSettings.ApplicationSettings;
         private bool syncOnStart;
@@ -39,7 +40,15 @@ namespace MetroNote
         public string UserAgent { get; private set; }
         public ObservableCollection<SyncPeriodItem> SyncPeriodList { get; private set; }
         public ObservableCollection<VisibleNoteFilterItem> VisibleNoteFilterList { get; private set; }
-        public VisibleNoteFilterItem SelectedVisibleNoteFilterItem { get; set; }
+        public VisibleNoteFilterItem SelectedVisibleNoteFilterItem
+        {
+            get { return this.VisibleNoteFilterList[isoSettings.Contains(SETTING_VISIBLE_NOTES) ? (int)isoSettings[SETTING_VISIBLE_NOTES] : 0]; }
+            set
+            {
+                isoSettings[SETTING_VISIBLE_NOTES] = this.VisibleNoteFilterList.IndexOf(value);
+                isoSettings.Save();
+            }
+        }
         public ObservableCollection<FontSizeItem> FontSizeList { get; private set; }
         public string InfoCreatedBy { get; private set; }
         public string InfoVersion { get; private set; }
@@ -67,7 +76,6 @@ namespace MetroNote
             this.VisibleNoteFilterList.Add(new VisibleNoteFilterItem { Description = MetroNoteResources.SettingsVisibleNotesActive, State =VisibleNoteState.Active });
             this.VisibleNoteFilterList.Add(new VisibleNoteFilterItem { Description = MetroNoteResources.SettingsVisibleNotesDeleted, State = VisibleNoteState.Deleted });
             this.VisibleNoteFilterList.Add(new VisibleNoteFilterItem { Description = MetroNoteResources.SettingsVisibleNotesAll, State =VisibleNoteState.All });
-            this.SelectedVisibleNoteFilterItem = this.VisibleNoteFilterList[0]; 
 
             if (!IsolatedStorageSettings.ApplicationSettings.Contains(SETTING_INSTALL_DATE))
             {

@@ -49,10 +49,10 @@ namespace MetroNote
                         }
                         this.NotifyPropertyChanged("Description");
                     }
-                }
-                else
-                {
-                    App.Status.Message = MetroNoteResources.TagsDuplicateTagsNotAllowed;
+                    else
+                    {
+                        App.Status.Message = MetroNoteResources.TagsDuplicateTagsNotAllowed;
+                    }
                 }
             }
         }

@@ -345,7 +345,8 @@ namespace Phone
 
         private static string Item(string key, ApplicationBarMenuItem item)
         {
-            return "[" + key + " " + item.Text + (item.IsEnabled ? "" : " (disabled)") + "]";
+            string icon = item is ApplicationBarIconButton button ? " " + Path.GetFileName(button.IconUri.OriginalString) : "";
+            return "[" + key + " " + item.Text + icon + (item.IsEnabled ? "" : " (disabled)") + "]";
         }
 
         /// <summary>The lines an element shows: each visible element that shows something, in tree order.</summary>
@@ -353,7 +354,7 @@ namespace Phone
         {
             if (e == null || e.Visibility == Visibility.Collapsed || e.Opacity == 0)
                 yield break;
-            string label = named && e.Name != null ? e.Name + ": " : "";
+            string label = (named && e.Name != null ? e.Name + ": " : "") + (e == Control.Focused ? "(focused) " : "");
             switch (e)
             {
                 case TextBlock block:
