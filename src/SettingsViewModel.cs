@@ -70,7 +70,7 @@ namespace MetroNote
             this.SyncPeriodList.Add(new SyncPeriodItem { Description = MetroNoteResources.SettingsSyncPeriodHourly, Period = 60 });
             this.SyncPeriodList.Add(new SyncPeriodItem { Description = MetroNoteResources.SettingsSyncPeriodManual, Period = 0 });
             // won't be replaced unless the loop below finds one that should
-            this.SelectedSyncPeriodItem = this.SyncPeriodList[0];
+            this.selectedSyncPeriodItem = this.SyncPeriodList[0];
 
             this.VisibleNoteFilterList = new ObservableCollection<VisibleNoteFilterItem>();
             this.VisibleNoteFilterList.Add(new VisibleNoteFilterItem { Description = MetroNoteResources.SettingsVisibleNotesActive, State =VisibleNoteState.Active });

@@ -14,7 +14,9 @@ namespace MetroNote.Tests
             using (var device = new Device())
             {
                 // modify dates count in seconds of the real clock
-                device.Run(AppTests.With(AppTests.Local, "appbar b0", "type ContentEditor Older", "back"));
+                device.Run(AppTests.Local);
+                Thread.Sleep(1100);
+                device.Run("appbar b0", "type ContentEditor Older", "back");
                 Thread.Sleep(1100);
                 string output = device.Run("appbar b0", "type ContentEditor Newer", "back", "show", "hold MainListBox[2] pin");
                 Assert.Matches(new Regex(@"\[0\] Newer.*\n.*\[1\] Older.*\n.*\[2\] （アプリ"), output);

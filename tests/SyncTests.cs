@@ -1,0 +1,107 @@
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace MetroNote.Tests
+{
+    /// <summary>Login and sync against the note server replacement.</summary>
+    public class SyncTests
+    {
+        private static readonly string[] Login =
+            { "ok", "type loginTextBox " + Server.Email, "type passwordTextBox " + Server.Password, "tap loginButton", "wait 3" };
+
+        [Fact]
+        public void ALoginStoresTheCredentialsGoesBackAndSyncs()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                string output = device.Run(Login);
+                Assert.Contains("StatusText: 同期終了", Device.Screen(output));
+                Assert.StartsWith("== MainPage ==", Device.Screen(output));
+                Assert.Contains("\n同期状態\nSynced\n", Device.Screen(device.Run("select MainListBox 0", "appbar m0")));
+            }
+        }
+
+        [Fact]
+        public void AWrongPasswordSaysTheLoginFailedAndStoresNothing()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                string output = device.Run("ok", "type loginTextBox " + Server.Email, "type passwordTextBox wrong", "tap loginButton", "wait 3");
+                Assert.Contains("StatusText: Log in failed for " + Server.Email, Device.Screen(output));
+                Assert.DoesNotContain("password", System.IO.File.ReadAllText(device.SettingsFile));
+            }
+        }
+
+        [Fact]
+        public void ShortCredentialsAskForTheEmailAndEnterMovesTheFocus()
+        {
+            using (var device = new Device())
+            {
+                string output = device.Run("ok", "type loginTextBox a", "tap loginButton");
+                Assert.Contains("メールアドレスよりパスワードをご入力ください。=", Device.Screen(output));
+                Assert.Contains("passwordTextBox: (focused)", Device.Screen(device.Run("appbar m2", "ok", "type loginTextBox me", "key loginTextBox Enter")));
+                Assert.Contains("loginButton: (focused)", Device.Screen(device.Run("appbar m2", "ok", "type passwordTextBox pw", "key passwordTextBox Enter")));
+                output = device.Run("appbar m2", "ok", "tap registerButton", "tap doNotRegisterButton");
+                Assert.Contains("task: browser uri=https://", output);
+                Assert.StartsWith("== MainPage ==", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void ClosingDeletesTheTokenSoTheNextLaunchLogsInAgainAndSyncs()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                device.Run(Login);
+                string output = device.Run("show", "wait 1");
+                Assert.DoesNotContain("無効なトークンが見つかりました", output);
+                Assert.Contains("StatusText: 同期終了", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void NotesMadeOnAnotherDeviceArriveAndAnIndexOfManyPagesIsReadWhole()
+        {
+            using (var server = new Server(pageLength: 1))
+            using (var other = new Device { Network = server.Address })
+            using (var device = new Device { Network = server.Address })
+            {
+                other.Run(Login);
+                other.Run("wait 1", "appbar b0", "type ContentEditor From the other phone", "back", "wait 1");
+                string output = device.Run(Login);
+                Assert.Equal(3, Regex.Matches(Device.Screen(output), @"\[\d\] ").Count);
+                Assert.Contains("From the other phone", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void SyncWithNoTokenSaysToLogInAndWithTheServerDownStillEnds()
+        {
+            using (var device = new Device { Network = "http://127.0.0.1:9/" })
+            {
+                string output = device.Run(AppTests.With(AppTests.Local, "appbar b1"));
+                Assert.Contains("StatusText: アカウントや追加機能メニューのログイン操作を確認します", Device.Screen(output));
+                output = device.Run("appbar m2", "type loginTextBox " + Server.Email, "type passwordTextBox secret", "tap loginButton", "wait 1");
+                Assert.Contains("Log in failed", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void TheSyncTimerSyncsEverySyncPeriodUnlessManual()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                string output = device.Run(AppTests.With(Login, "wait 10", "wait 1200"));
+                Assert.Contains("StatusText: 同期終了", Device.Screen(output));
+                output = device.Run("wait 10", "appbar m1", "select SyncPeriodPicker 4", "back", "wait 10", "wait 3600");
+                Assert.DoesNotContain("StatusText", Device.Screen(output));
+            }
+        }
+    }
+}
