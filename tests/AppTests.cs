@@ -78,6 +78,18 @@ namespace MetroNote.Tests
         }
 
         [Fact]
+        public void AboutSendsFeedbackToTheAddressShownAndRatesTheApp()
+        {
+            using (var device = new Device())
+            {
+                string output = device.Run(AppTests.With(Local, "appbar m0", "tap EmailFeedback", "tap RateAppButton"));
+                Assert.Contains("EmailFeedback: feedback@metronote.example", output);
+                Assert.Contains("task: e-mail to=feedback@metronote.example, subject=Feedback", output);
+                Assert.Contains("task: store review", output);
+            }
+        }
+
+        [Fact]
         public void TheStoreAnswersUnpaidAndTheFreeVersionExtrasStayHidden()
         {
             using (var device = new Device())

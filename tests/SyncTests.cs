@@ -37,6 +37,20 @@ namespace MetroNote.Tests
         }
 
         [Fact]
+        public void RefreshTokenLogsInAgainAndSignOutDropsTheTokenAndPassword()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                string output = device.Run(AppTests.With(Login, "appbar m2", "appbar m1", "wait 1"));
+                Assert.Contains("StatusText: 同期終了", Device.Screen(output));
+                output = device.Run("appbar m2", "appbar m2", "back", "appbar b1");
+                Assert.Contains("StatusText: アカウントや追加機能メニューのログイン操作を確認します", Device.Screen(output));
+                Assert.DoesNotContain("\"password\"", System.IO.File.ReadAllText(device.SettingsFile));
+            }
+        }
+
+        [Fact]
         public void ShortCredentialsAskForTheEmailAndEnterMovesTheFocus()
         {
             using (var device = new Device())
