@@ -95,15 +95,7 @@ namespace System.Windows.Data
             // a path that does not resolve gives the target its default, without the converter
             if (resolved && binding.Converter != null)
                 value = binding.Converter.Convert(value, Property.PropertyType, binding.ConverterParameter, CultureInfo.CurrentCulture);
-            updating = true;
-            try
-            {
-                Property.SetValue(Target, Xaml.Coerce(value, Property.PropertyType));
-            }
-            finally
-            {
-                updating = false;
-            }
+            Set(Property, Target, value);
         }
 
         private void SourceChanged(object sender, PropertyChangedEventArgs e)
@@ -119,10 +111,16 @@ namespace System.Windows.Data
             object value = Property.GetValue(Target);
             if (binding.Converter != null)
                 value = binding.Converter.ConvertBack(value, leafProperty.PropertyType, binding.ConverterParameter, CultureInfo.CurrentCulture);
+            Set(leafProperty, leaf, value);
+        }
+
+        /// <summary>Sets one end of the binding; the change it raises is not passed back to the other end.</summary>
+        private void Set(PropertyInfo property, object owner, object value)
+        {
             updating = true;
             try
             {
-                leafProperty.SetValue(leaf, Xaml.Coerce(value, leafProperty.PropertyType));
+                property.SetValue(owner, Xaml.Coerce(value, property.PropertyType));
             }
             finally
             {

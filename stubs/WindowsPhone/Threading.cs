@@ -34,11 +34,6 @@ namespace System.Windows.Threading
             Post(action);
         }
 
-        public void BeginInvoke(Delegate method, params object[] args)
-        {
-            Post(() => method.DynamicInvoke(args));
-        }
-
         internal void Post(Action action)
         {
             lock (queue)

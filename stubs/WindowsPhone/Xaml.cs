@@ -158,10 +158,11 @@ namespace System.Windows
                 string kind;
                 string positional;
                 Dictionary<string, string> args = ParseMarkup(value, out kind, out positional);
+                object resource = kind == "StaticResource" ? FindResource(positional, context) : null;
                 if (kind == "Binding")
                     ((FrameworkElement)obj).SetBinding(new DependencyProperty(name), MakeBinding(args, positional, context));
-                else if (kind == "StaticResource" && FindResource(positional, context) != null)
-                    property.SetValue(obj, Coerce(FindResource(positional, context), property.PropertyType));
+                else if (resource != null)
+                    property.SetValue(obj, Coerce(resource, property.PropertyType));
                 return;
             }
             try
@@ -177,10 +178,9 @@ namespace System.Windows
         private static Binding MakeBinding(Dictionary<string, string> args, string positional, Context context)
         {
             var binding = new Binding();
-            string path;
-            if (positional != null || args.TryGetValue("Path", out path))
-                binding.Path = new PropertyPath(positional ?? args["Path"]);
-            string value;
+            string value = positional;
+            if (value != null || args.TryGetValue("Path", out value))
+                binding.Path = new PropertyPath(value);
             if (args.TryGetValue("Mode", out value))
                 binding.Mode = (BindingMode)Enum.Parse(typeof(BindingMode), value);
             if (args.TryGetValue("Source", out value))
