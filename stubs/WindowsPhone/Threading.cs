@@ -10,6 +10,9 @@ namespace System.Windows.Threading
         internal static Dispatcher UI { get; private set; }
 
         private readonly Queue<Action> queue = new Queue<Action>();
+        // web replies wait here until the device waits for the network, so that a screen never
+        // depends on how fast the server answered
+        private readonly Queue<Action> replies = new Queue<Action>();
         private readonly AutoResetEvent posted = new AutoResetEvent(false);
         internal readonly List<DispatcherTimer> Timers = new List<DispatcherTimer>();
         private Thread thread;
@@ -36,8 +39,13 @@ namespace System.Windows.Threading
 
         internal void Post(Action action)
         {
+            Enqueue(queue, action);
+        }
+
+        private void Enqueue(Queue<Action> target, Action action)
+        {
             lock (queue)
-                queue.Enqueue(action);
+                target.Enqueue(action);
             posted.Set();
         }
 
@@ -94,10 +102,21 @@ namespace System.Windows.Threading
             {
                 bool idle = Volatile.Read(ref pendingOperations) == 0;
                 RunPending();
+                for (Action reply; (reply = NextReply()) != null; )
+                {
+                    reply();
+                    RunPending();
+                }
                 if ((idle && Volatile.Read(ref pendingOperations) == 0) || DateTime.UtcNow > deadline)
                     return;
                 posted.WaitOne(50);
             }
+        }
+
+        private Action NextReply()
+        {
+            lock (queue)
+                return replies.Count > 0 ? replies.Dequeue() : null;
         }
 
         private class UIContext : SynchronizationContext
@@ -111,7 +130,7 @@ namespace System.Windows.Threading
 
             public override void Post(SendOrPostCallback d, object state)
             {
-                dispatcher.Post(() => d(state));
+                dispatcher.Enqueue(dispatcher.replies, () => d(state));
             }
 
             public override void OperationStarted()
