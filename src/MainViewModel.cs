@@ -517,6 +517,7 @@ namespace MetroNote
             if (localNote != null)
             {
                 // Handle this note as a merge with a locally existing note
+                DeleteTagsFromNote(localNote);
                 localNote.Merge(remoteNote);
                 AddTagsFromNote(localNote);
             }

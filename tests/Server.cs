@@ -9,6 +9,7 @@ namespace MetroNote.Tests
     {
         public const string Email = "me@example.com";
         public const string Password = "secret";
+        public const string OtherEmail = "you@example.com";
         public readonly string Address;
         private readonly NoteServer.Server server;
 
@@ -19,8 +20,13 @@ namespace MetroNote.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Address = "http://127.0.0.1:" + port + "/";
-            server = new NoteServer.Server(Address, pageLength, new[] { Email + ":" + Password });
+            server = new NoteServer.Server(Address, pageLength, new[] { Email + ":" + Password, OtherEmail + ":" + Password });
             server.Start();
+        }
+
+        public System.IO.TextWriter Log
+        {
+            set { server.Log = value; }
         }
 
         public void Dispose()

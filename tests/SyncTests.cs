@@ -44,7 +44,7 @@ namespace MetroNote.Tests
             {
                 string output = device.Run(AppTests.With(Login, "appbar m2", "appbar m1", "wait 1"));
                 Assert.Contains("StatusText: 同期終了", Device.Screen(output));
-                output = device.Run("appbar m2", "appbar m2", "back", "appbar b1");
+                output = device.Run("wait 1", "appbar m2", "appbar m2", "back", "appbar b1");
                 Assert.Contains("StatusText: アカウントや追加機能メニューのログイン操作を確認します", Device.Screen(output));
                 Assert.DoesNotContain("\"password\"", System.IO.File.ReadAllText(device.SettingsFile));
             }
@@ -90,6 +90,45 @@ namespace MetroNote.Tests
                 string output = device.Run(Login);
                 Assert.Equal(3, Regex.Matches(Device.Screen(output), @"\[\d\] ").Count);
                 Assert.Contains("From the other phone", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void LeavingAnEditedNoteSyncsItAndASecondSyncWhileOneRunsIsRefused()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                string output = device.Run(AppTests.With(Login, "appbar b0", "type ContentEditor Edited here", "back", "appbar b1", "wait 1"));
+                Assert.Contains("StatusText: 同期が進行中", output);
+                Assert.Contains("\n同期状態\nSynced\n", Device.Screen(device.Run("appbar b2", "type SearchTextBox edited", "wait 1", "select MainListBox 0", "appbar m0")));
+            }
+        }
+
+        [Fact]
+        public void ANoteChangedOnTheServerIsMergedWithItsTagsAndNotesTheServerNoLongerListsGo()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            using (var http = new HttpClient { BaseAddress = new System.Uri(server.Address) })
+            {
+                device.Run(Login);
+                string token = http.PostAsync("api/login", new StringContent(System.Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "email=" + Server.Email + "&password=" + Server.Password)))).Result.Content.ReadAsStringAsync().Result;
+                string auth = "?auth=" + token + "&email=" + Server.Email;
+                string key = Regex.Match(http.GetStringAsync("api2/index" + auth).Result, "\"key\":\"(\\w+)\"").Groups[1].Value;
+                http.PostAsync("api2/data/" + key + auth, new StringContent(
+                    "{\"content\":\"Changed on the server\\nyes\",\"tags\":[\"remote\"],\"systemtags\":[],\"modifydate\":1,\"createdate\":1}")).Wait();
+
+                string output = device.Run("wait 1", "appbar b2", "type SearchTextBox remote", "wait 1", "select MainListBox 0", "appbar b2", "ok", "back", "appbar m0");
+                Assert.Contains("[0] Changed on the server\\nyes", output);
+                Assert.Contains("] [x] | [remote] (disabled) | 1", output);
+                Assert.Contains("] [ ] | [Horror ストーリー] (disabled)", output);
+                Assert.Contains("\nタグ\nremote\n", Device.Screen(output));
+
+                output = device.Run("wait 1", "appbar m2", "appbar m2", "type loginTextBox " + Server.OtherEmail, "type passwordTextBox " + Server.Password,
+                    "tap loginButton", "wait 3");
+                Assert.DoesNotContain("[0]", Device.Screen(output));
             }
         }
 

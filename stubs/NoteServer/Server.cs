@@ -44,6 +44,9 @@ namespace NoteServer
         private readonly Dictionary<string, HashSet<string>> tokens = new Dictionary<string, HashSet<string>>();
         private readonly Dictionary<string, List<Note>> notes = new Dictionary<string, List<Note>>();
 
+        /// <summary>Where each request is logged with the status it got; null logs nothing.</summary>
+        public System.IO.TextWriter Log { get; set; }
+
         /// <param name="prefix">the address to answer on, such as http://127.0.0.1:8080/</param>
         /// <param name="pageLength">how many notes an index page holds when the call gives no length</param>
         /// <param name="accounts">email:password for each account</param>
@@ -74,7 +77,7 @@ namespace NoteServer
                 else
                     accounts.Add(args[i]);
             }
-            var server = new Server(prefix, page, accounts);
+            var server = new Server(prefix, page, accounts) { Log = Console.Out };
             server.Start();
             Console.WriteLine("note server on " + prefix + " for " + string.Join(", ", accounts.Select(a => a.Split(':')[0])));
             Thread.Sleep(Timeout.Infinite);
@@ -133,6 +136,8 @@ namespace NoteServer
                 status = 400;
                 reply = e.Message;
             }
+            if (Log != null)
+                Log.WriteLine(request.HttpMethod + " " + request.Url.PathAndQuery + " " + status);
             byte[] bytes = Encoding.UTF8.GetBytes(reply);
             context.Response.StatusCode = status;
             context.Response.ContentLength64 = bytes.Length;
