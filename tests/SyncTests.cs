@@ -25,6 +25,23 @@ namespace MetroNote.Tests
         }
 
         [Fact]
+        public void ANewNoteTakesTheServersKeyAndLeavesNoFileUnderItsOldOneAndAChangeUpdatesIt()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                device.Run(AppTests.With(Login, "appbar b0", "type ContentEditor Mine", "back", "wait 1"));
+                string first = device.Run("show");
+                first = first.Substring(0, first.IndexOf("\n\n"));
+                Assert.Equal(2, Regex.Matches(first, @"\[\d\] ").Count);
+                Assert.Matches(@"キー\n[0-9a-f]{32}\n", Device.Screen(device.Run("appbar b2", "type SearchTextBox mine", "wait 1", "select MainListBox 0", "appbar m0")));
+                string output = device.Run("wait 1", "appbar b2", "type SearchTextBox mine", "wait 1", "select MainListBox 0", "appbar b0",
+                    "type ContentEditor Mine changed", "back", "wait 1", "select MainListBox 0", "appbar m0");
+                Assert.Contains("\nバージョン\n2\n", Device.Screen(output));
+            }
+        }
+
+        [Fact]
         public void AWrongPasswordSaysTheLoginFailedAndStoresNothing()
         {
             using (var server = new Server())
@@ -141,6 +158,24 @@ namespace MetroNote.Tests
                 Assert.Contains("StatusText: アカウントや追加機能メニューのログイン操作を確認します", Device.Screen(output));
                 output = device.Run("appbar m2", "type loginTextBox " + Server.Email, "type passwordTextBox secret", "tap loginButton", "wait 1");
                 Assert.Contains("Log in failed", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void WithTheServerDownASyncStillComesToItsEndSoALaterOneCanStart()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                device.Run(Login);
+                // a token kept from a run that did not close, for a server that is gone now
+                System.IO.File.WriteAllText(device.SettingsFile, Regex.Replace(System.IO.File.ReadAllText(device.SettingsFile),
+                    "(\"Key\": \"token\",\\s*\"Type\": \"[^\"]*\",\\s*\"Value\": \")", "${1}stale"));
+                device.Network = "http://127.0.0.1:9/";
+                string output = device.Run("appbar b0", "type ContentEditor Not sent", "back", "wait 1", "appbar b1");
+                Assert.Contains("StatusText: 同期開始", Device.Screen(output));
+                output = device.Run("wait 1", "appbar b2", "type SearchTextBox not sent", "wait 1", "select MainListBox 0", "appbar m0");
+                Assert.Contains("\n同期状態\nUnsynced\n", Device.Screen(output));
             }
         }
 
