@@ -170,7 +170,7 @@ namespace MetroNote
             client.Headers["User-Agent"] = App.Settings.UserAgent;
             client.UploadStringCompleted += LoginCompleted;
             Uri uri = new Uri("https://simple-note.appspot.com/api/login");
-            string postObj = "email=" + this.potentialUsername + "&password=" + this.potentialPassword;
+            string postObj = "email=" + Uri.EscapeDataString(this.potentialUsername) + "&password=" + Uri.EscapeDataString(this.potentialPassword);
             byte[] byteUploadObj = Encoding.UTF8.GetBytes(postObj);
             string base64EncodedPostObj = System.Convert.ToBase64String(byteUploadObj);
 
@@ -229,7 +229,7 @@ namespace MetroNote
                     Stream stream = request.EndGetRequestStream(ar);
                     using (StreamWriter postStream = new StreamWriter(stream))
                     {
-                        string postObj = "email=" + potentialUsername + "&password=" + potentialPassword;
+                        string postObj = "email=" + Uri.EscapeDataString(potentialUsername) + "&password=" + Uri.EscapeDataString(potentialPassword);
                         byte[] byteUploadObj = Encoding.UTF8.GetBytes(postObj);
                         string base64EncodedPostObj = System.Convert.ToBase64String(byteUploadObj);
 

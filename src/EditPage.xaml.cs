@@ -237,7 +237,10 @@ namespace MetroNote
 			// Empty text with an empty backup removes the note entirely, empty text with a backup
 			// only marks it deleted, and otherwise a dirty note is saved and, with automatic sync
 			// on, a refresh starts. For example, clearing a note that was backed up leaves it in
-			// the trash instead of expunging it.
+			// the trash instead of expunging it. An empty note going on to its tags or details stays
+			// as it is until the page is left by going back.
+			if (note.Content == "" && e.NavigationMode != NavigationMode.Back)
+				return;
 			if (note.Content == "" && string.IsNullOrEmpty (note.BackupContent)) {
 				App.ViewModel.ExpungeNote (note);
 			} else if (note.Content == "") {

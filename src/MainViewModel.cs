@@ -349,7 +349,7 @@ namespace MetroNote
 
             string uri = "https://simple-note.appspot.com/api2/index?"
                             + "auth=" + App.Credentials.token
-                            + "&" + "email=" + App.Credentials.Username;
+                            + "&" + "email=" + Uri.EscapeDataString(App.Credentials.Username);
 
             if (mark != null)
             {
@@ -395,13 +395,17 @@ namespace MetroNote
 
                     }
 
-                    // Get all the notes we have locally
+                    // Get all the notes we have locally that the server has given a key;
+                    // one not uploaded yet is no note the server could have deleted
 
                     List<string> localKeys = new List<string>();
 
                     foreach (Note note in this.Notes)
                     {
-                        localKeys.Add(note.Key);
+                        if (note.localKey == null)
+                        {
+                            localKeys.Add(note.Key);
+                        }
                     }
 
 
@@ -448,7 +452,7 @@ namespace MetroNote
 
             uri = uri + "?"
                      + "auth=" + App.Credentials.token
-                     + "&" + "email=" + App.Credentials.Username;
+                     + "&" + "email=" + Uri.EscapeDataString(App.Credentials.Username);
 
             return uri;
         }
@@ -512,6 +516,10 @@ namespace MetroNote
             App.Status.Message = MetroNoteResources.IndexSyncOK;
 
             Note remoteNote = this.convertJsonToNote(json);
+            if (remoteNote == null)
+            {
+                return;
+            }
             Note localNote  = this.GetNote(localKey);
 
             if (localNote != null)
@@ -627,6 +635,9 @@ namespace MetroNote
 
             if (noteSaveSucceeded == false)
             {
+                // not saved after all, so a later save tries again
+                note.Dirty = true;
+
                 if (note == null || note.Key == null)
                 {
                     App.Status.Message = "Failed to save note";

@@ -120,12 +120,12 @@ namespace MetroNote
                	     			}
 				}
 
-				string[] filenames = fileStore.GetFileNames("no");
+				string[] filenames = fileStore.GetFileNames("notes\\*");
 				int found = 0;
 				foreach (var i in filenames) 
 				{
 				    try {
-					using (var streamReader = new IsolatedStorageFileStream("notes" + "\\" + i + ".txt", FileMode.Open, fileStore))
+					using (var streamReader = new IsolatedStorageFileStream("notes" + "\\" + i, FileMode.Open, fileStore))
 					 {
 
 			                    using (StreamReader r = new StreamReader(streamReader))

@@ -290,7 +290,7 @@ namespace MetroNote
             {
                 if (value != content)
                 {
-                    content = value.Replace("\r", "\n");
+                    content = value.Replace("\r\n", "\n").Replace("\r", "\n");
                     Dirty = true;
                     assignTitle();
                     NotifyPropertyChanged("Content");
@@ -472,6 +472,7 @@ namespace MetroNote
 
         public bool Contains(Tag tag)
         {
+            InitializeTagList();
             return tagList.Contains(tag);
         }
 

@@ -37,7 +37,7 @@ namespace MetroNote
         {
             blocks.Clear();
 
-            string[] lines = content.Replace("\r", "\n").Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+            string[] lines = content.Replace("\r\n", "\n").Replace("\r", "\n").Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
             for (int i = 1; i < lines.Length; i++)
             {
                 // parse one paragraph of content
@@ -86,7 +86,8 @@ namespace MetroNote
             for (int i = 0; i < words.Length; i++)
             {
                 String word = words[i];
-                if (httpRegex.IsMatch(word) || httpsRegex.IsMatch(word))
+                Uri link;
+                if ((httpRegex.IsMatch(word) || httpsRegex.IsMatch(word)) && Uri.TryCreate(word, UriKind.Absolute, out link))
                 {
                     // hyperlinks not already catpured, assume the whole word is a link
                     addLink(text, word, word, LinkType.Hyperlink, inlines);
@@ -170,8 +171,8 @@ namespace MetroNote
 
                 case LinkType.Email:
                     var emailLink = new Hyperlink {
-                        Command = new ClickToEmailCommand(),
-                        CommandParameter = linkText
+                        CommandParameter = linkText,
+                        Command = new ClickToEmailCommand()
                     };
                     emailLink.Inlines.Add(new Run { Text = linkText });
 
@@ -180,8 +181,8 @@ namespace MetroNote
 
                 case LinkType.PhoneNumber:
                     var phoneLink = new Hyperlink {
-                        Command = new ClickToCallCommand(),
-                        CommandParameter = linkText
+                        CommandParameter = linkText,
+                        Command = new ClickToCallCommand()
                     };
                     phoneLink.Inlines.Add(new Run { Text = linkText });
                     inlines.Add(phoneLink);

@@ -248,7 +248,11 @@ namespace MetroNote
                 if (tbEdit.Text == "")
                 {
                     Tag tag = ((TextBox)sender).DataContext as Tag;
-                    PromptDeleteTag(tag);
+                    if (!PromptDeleteTag(tag))
+                    {
+                        // kept: the tag gets its name back
+                        tbEdit.Text = currentEditingText = originalEditingText;
+                    }
                 }
 
                 ClearEditingTag();
@@ -264,12 +268,14 @@ namespace MetroNote
         private void MaskAllowedInput(TextBox textBox)
         {
             // filter invalid input and keep the caret in the right place
+            string beforeCaret = textBox.Text.Substring(0, textBox.SelectionStart);
             string[] disallowed = new string[] { " ", "," };
             for (int i=0; i< disallowed.Length; i++)
             {
                 textBox.Text = textBox.Text.Replace(disallowed[i], "");
+                beforeCaret = beforeCaret.Replace(disallowed[i], "");
             }
-            textBox.SelectionStart = textBox.Text.Length;
+            textBox.SelectionStart = beforeCaret.Length;
 
             currentEditingText = textBox.Text;
         }

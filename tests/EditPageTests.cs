@@ -65,6 +65,19 @@ namespace MetroNote.Tests
         }
 
         [Fact]
+        public void AnEmptyNewNoteLastsThroughItsDetailsAndTagsPagesAndGoesWhenLeftEmpty()
+        {
+            using (var device = new Device())
+            {
+                string output = device.Run(AppTests.With(AppTests.Local, "appbar b0", "tap LayoutRoot", "appbar b2", "ok", "back", "appbar m0", "back", "back"));
+                Assert.Contains("== TagsPage ==", output);
+                Assert.DoesNotContain("Warning", output);
+                Assert.DoesNotContain("Error", output);
+                Assert.DoesNotContain("[1]", Device.Screen(output));
+            }
+        }
+
+        [Fact]
         public void PinIconFollowsAndTrashAsksFirstWhileUntrashIsAtOnce()
         {
             using (var device = new Device())

@@ -92,6 +92,9 @@ namespace MetroNote.Tests
                     "hold TagsListBox[0] 削除", "cancel", "back", "back", "appbar b2", "type SearchTextBox sample", "wait 0.5"));
                 Assert.Contains("message box: \n  Tag in use by more than one note.  Delete?", output);
                 Assert.Equal(7, Regex.Matches(Device.Screen(output), @"\[\d\] ").Count);
+                output = device.Run("select MainListBox 0", "appbar b2", "hold TagsListBox[1] 編集", "type TagsListBox[1].TagEdit ",
+                    "key TagsListBox[1].TagEdit Enter", "cancel");
+                Assert.Contains("] | [Sample] (disabled) | 7", Device.Screen(output));
             }
         }
 

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -38,6 +37,17 @@ namespace MetroNote.Tests
                 string output = device.Run("wait 1", "appbar b2", "type SearchTextBox mine", "wait 1", "select MainListBox 0", "appbar b0",
                     "type ContentEditor Mine changed", "back", "wait 1", "select MainListBox 0", "appbar m0");
                 Assert.Contains("\nバージョン\n2\n", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void AnEmailWithAPlusAndAPasswordWithAnAmpersandLogInAndSync()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            {
+                device.Run("ok", "type loginTextBox " + Server.PlusEmail, "type passwordTextBox " + Server.AmpersandPassword, "tap loginButton", "wait 3");
+                Assert.Contains("\n同期状態\nSynced\n", Device.Screen(device.Run("select MainListBox 0", "appbar m0")));
             }
         }
 
@@ -130,9 +140,7 @@ namespace MetroNote.Tests
             using (var http = new HttpClient { BaseAddress = new System.Uri(server.Address) })
             {
                 device.Run(Login);
-                string token = http.PostAsync("api/login", new StringContent(System.Convert.ToBase64String(Encoding.UTF8.GetBytes(
-                    "email=" + Server.Email + "&password=" + Server.Password)))).Result.Content.ReadAsStringAsync().Result;
-                string auth = "?auth=" + token + "&email=" + Server.Email;
+                string auth = server.Auth(http);
                 string key = Regex.Match(http.GetStringAsync("api2/index" + auth).Result, "\"key\":\"(\\w+)\"").Groups[1].Value;
                 http.PostAsync("api2/data/" + key + auth, new StringContent(
                     "{\"content\":\"Changed on the server\\nyes\",\"tags\":[\"remote\"],\"systemtags\":[],\"modifydate\":1,\"createdate\":1}")).Wait();
@@ -146,6 +154,45 @@ namespace MetroNote.Tests
                 output = device.Run("wait 1", "appbar m2", "appbar m2", "type loginTextBox " + Server.OtherEmail, "type passwordTextBox " + Server.Password,
                     "tap loginButton", "wait 3");
                 Assert.DoesNotContain("[0]", Device.Screen(output));
+            }
+        }
+
+        [Fact]
+        public void ANoteWithWindowsLineBreaksKeepsOneBreakALineWhenItArrivesAndWhenItIsMerged()
+        {
+            using (var server = new Server())
+            using (var device = new Device { Network = server.Address })
+            using (var http = new HttpClient { BaseAddress = new System.Uri(server.Address) })
+            {
+                device.Run(Login);
+                string auth = server.Auth(http);
+                string key = Regex.Match(http.PostAsync("api2/data" + auth, new StringContent(
+                    "{\"content\":\"Shopping\\r\\nmilk\\r\\neggs\",\"modifydate\":1,\"createdate\":1}")).Result.Content.ReadAsStringAsync().Result,
+                    "\"key\":\"(\\w+)\"").Groups[1].Value;
+                string[] open = { "wait 1", "appbar b2", "type SearchTextBox milk", "wait 1", "select MainListBox 0" };
+                Assert.Contains("\n  milk\n  eggs\n", Device.Screen(device.Run(open)));
+                http.PostAsync("api2/data/" + key + auth, new StringContent(
+                    "{\"content\":\"Shopping\\r\\nmilk\\r\\neggs\\r\\nbread\",\"modifydate\":2,\"createdate\":1}")).Wait();
+                Assert.Contains("\n  milk\n  eggs\n  bread\n", Device.Screen(device.Run(open)));
+            }
+        }
+
+        [Fact]
+        public void ASyncKeepsANewNoteWhoseUploadFailedAndGetsPastANoteItCannotRead()
+        {
+            var replies = new System.Collections.Generic.Dictionary<string, (int Status, string Body)>
+            {
+                ["POST /api/login"] = (200, "token"),
+                ["POST /api2/data"] = (500, "server error"),
+                ["GET /api2/index"] = (200, "{\"count\":1,\"data\":[{\"key\":\"unreadable\",\"syncnum\":1}]}"),
+                ["GET /api2/data/unreadable"] = (200, "not a note"),
+            };
+            using (var server = new ScriptedServer(replies))
+            using (var device = new Device { Network = server.Address })
+            {
+                string output = device.Run(Login);
+                Assert.Contains("StatusText: 同期終了", Device.Screen(output));
+                Assert.Contains("[0] （アプリ", Device.Screen(output));
             }
         }
 
