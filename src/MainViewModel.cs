@@ -372,8 +372,7 @@ namespace MetroNote
             {
                 try
                 {
-                    Stream response = e.Result as Stream;
-                    NoteIndex newIndex = (NoteIndex)this.noteIndexSerializer.ReadObject(response);
+                    NoteIndex newIndex = (NoteIndex)this.noteIndexSerializer.ReadObject(e.Result);
 
                     if (this.index == null)
                     {
@@ -411,15 +410,15 @@ namespace MetroNote
 
                     foreach (NoteSimpleReceive n in this.index.data)
                     {
-                        Note nn = new Note(n);
-                        Note lnote = this.GetNote(nn.Key);
+                        Note remoteNote = new Note(n);
+                        Note localNote = this.GetNote(remoteNote.Key);
 
-                        if ((lnote == null) || (nn.syncnum > lnote.syncnum))
+                        if ((localNote == null) || (remoteNote.syncnum > localNote.syncnum))
                         {
-                            this.inFlightKeys.Add(nn.Key);
+                            this.inFlightKeys.Add(remoteNote.Key);
                         }
 
-                        localKeys.Remove(nn.Key);
+                        localKeys.Remove(remoteNote.Key);
                     }
 
                     // Whatever is left in localKeys, we didn't see in the server response
@@ -662,7 +661,7 @@ namespace MetroNote
         {
             string responseJson = this.convertNoteToJson(note, typeof(Note));
 
-            Note recoveredNote = this.convertJsonToNote(responseJson);
+            this.convertJsonToNote(responseJson);
 
         }
 
@@ -733,30 +732,30 @@ namespace MetroNote
 
             try
             {
-                using (MemoryStream stream1 = new MemoryStream())
+                using (MemoryStream stream = new MemoryStream())
                 {
 
                     if (type == typeof(NoteSimpleReceive))
                     {
                         NoteSimpleReceive postObj = new NoteSimpleReceive(note);
-                        this.noteSimpleReceiveSerializer.WriteObject(stream1, postObj);
+                        this.noteSimpleReceiveSerializer.WriteObject(stream, postObj);
                     }
 
 
                     else if (type == typeof(NoteSimpleSend))
                     {
                         NoteSimpleSend postObj = new NoteSimpleSend(note);
-                        this.noteSimpleSendSerializer.WriteObject(stream1, postObj);
+                        this.noteSimpleSendSerializer.WriteObject(stream, postObj);
                     }
 
                     else
                     {
-                        this.noteSerializer.WriteObject(stream1, note);
+                        this.noteSerializer.WriteObject(stream, note);
                     }
 
-                    byte[] arr = stream1.ToArray();
+                    byte[] arr = stream.ToArray();
                     string jsonString = Encoding.UTF8.GetString(arr, 0, arr.Length);
-                    stream1.Close();
+                    stream.Close();
                     return jsonString;
                 }
             }
@@ -771,10 +770,10 @@ namespace MetroNote
         {
             try
             {
-                MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(json));
-                Note bar = this.noteSerializer.ReadObject(stream1) as Note;
-                stream1.Close();
-                return bar;
+                MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(json));
+                Note note = this.noteSerializer.ReadObject(stream) as Note;
+                stream.Close();
+                return note;
             }
             catch (SerializationException)
             {
@@ -929,7 +928,7 @@ namespace MetroNote
                 if (foundIt == false)
                 {
                     // note was constructed with this tag list, so the master tag doesn't exist 
-                    Tag masterTag = Tag.GetNewTag( note, tagString);
+                    Tag.GetNewTag( note, tagString);
                 }
             }
 
@@ -983,21 +982,21 @@ namespace MetroNote
 
     public static class ListExtension
     {
-        public static void BubbleSort(this IList o)
+        public static void BubbleSort(this IList list)
         {
             bool done = false;
 
-            for (int i = o.Count - 1; i >= 0 && !done; i--)
+            for (int i = list.Count - 1; i >= 0 && !done; i--)
             {
                 done = true;
                 for (int j = 1; j <= i; j++)
                 {
-                    object temp = o[j - 1];
-                    object temp2 = o[j];
-                    if (((IComparable)temp).CompareTo(temp2) > 0)
+                    object previous = list[j - 1];
+                    object current = list[j];
+                    if (((IComparable)previous).CompareTo(current) > 0)
                     {
-                        o.Remove(temp);
-                        o.Insert(j, temp);
+                        list.Remove(previous);
+                        list.Insert(j, previous);
                         done = false;
                     }
                 }
