@@ -160,8 +160,7 @@ namespace MetroNote
         int getSecondsSinceEpoch()
         {
             TimeSpan span = DateTime.UtcNow - new DateTime(1970, 1, 1);
-            int seconds = (int)span.TotalSeconds;
-            return seconds;
+            return (int)span.TotalSeconds;
         }
 
         [DataMember]
@@ -342,11 +341,10 @@ namespace MetroNote
         string stringListToString(List<string> ts)
         {
             string tagString = "";
-            string[] tags = ts.ToArray();
-            for (int i = 0; i < tags.Length; i++)
+            for (int i = 0; i < ts.Count; i++)
             {
                 tagString += ts[i];
-                if (i < tags.Length - 1)
+                if (i < ts.Count - 1)
                 {
                     tagString += ", ";
                 }
@@ -365,9 +363,7 @@ namespace MetroNote
                 {
                     title = content.Substring(0, index);
 
-                    string subtitleTemp = content.Substring(index + 1).Replace("\n", " ").Replace("  ", " ").Trim();
-
-                    subtitle = subtitleTemp;
+                    subtitle = content.Substring(index + 1).Replace("\n", " ").Replace("  ", " ").Trim();
                 }
                 else
                 {
