@@ -155,7 +155,6 @@ namespace MetroNote
             }
             
             //選択が解除された場合は何もしない
-            Object sender2 = e.OriginalSource;
             if (MainListBox.SelectedIndex == -1)
                 return;
             Note note = (Note)MainListBox.SelectedItem;

@@ -205,7 +205,7 @@ namespace MetroNote
         {
             // focus the text box, if it's in edit mode
             TextBox tbEdit = (TextBox)sender;
-            Tag tag = (sender as FrameworkElement).DataContext as Tag;
+            Tag tag = tbEdit.DataContext as Tag;
             if (tag != null && tag.Editing)
             {
                 StartFocusTimer(tbEdit);
@@ -247,7 +247,7 @@ namespace MetroNote
             {
                 if (tbEdit.Text == "")
                 {
-                    Tag tag = ((TextBox)sender).DataContext as Tag;
+                    Tag tag = tbEdit.DataContext as Tag;
                     if (!PromptDeleteTag(tag))
                     {
                         // kept: the tag gets its name back
