@@ -92,7 +92,7 @@ namespace MetroNote
 				note = App.ViewModel.GetNote (key);
 			}
 
-			SetNoteUnreadDebug (note);
+			MarkNoteRead (note);
 			DataContext = note;
 			ContentViewer.FontSize = ContentEditor.FontSize = App.Settings.FontSize;
 			ContentViewer.Background = new SolidColorBrush (App.Settings.ViewerBackgroundColor ? Colors.White : Colors.Black);
@@ -100,7 +100,7 @@ namespace MetroNote
 			SetTrashIcon ();
 		}
 
-		private void SetNoteUnreadDebug (Note note)
+		private void MarkNoteRead (Note note)
 		{
 			note.Unread = false;
 		}
