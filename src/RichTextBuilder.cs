@@ -125,12 +125,12 @@ namespace MetroNote
             Match match = regex.Match(words);
             if (match.Success)
             {
-                string p = match.Groups[1].Value;
-                string s = match.Groups[2].Value;
-                string r = match.Groups[3].Value;
+                string prefix = match.Groups[1].Value;
+                string spanText = match.Groups[2].Value;
+                string suffix = match.Groups[3].Value;
 
                 // build a span with the match between untouched text
-                build(p, inlines);
+                build(prefix, inlines);
 
                 Span span = new Span();
                 if (spanType == SpanType.Bold)
@@ -141,10 +141,10 @@ namespace MetroNote
                 {
                     span.FontStyle = FontStyles.Italic;
                 }
-                build(s, span.Inlines);
+                build(spanText, span.Inlines);
                 inlines.Add(span);
 
-                build(r, inlines);
+                build(suffix, inlines);
 
                 return true;
             }
