@@ -19,9 +19,7 @@ namespace MetroNote
             long seconds = (long)value;
             DateTime d = epoch.AddSeconds(seconds);
 
-            string s = (d.ToString("g", culture)) + " UTC";
-
-            return s;
+            return d.ToString("g", culture) + " UTC";
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -45,16 +43,16 @@ namespace MetroNote
             DateTime d = epoch.AddSeconds(seconds).ToLocalTime();
 
             DateTime now = DateTime.Now;
-            int modDifferenceDays = (int)(d.Date.Ticks / TimeSpan.TicksPerDay);
-            int daysDifferenceToday = (int)(now.Date.Ticks / TimeSpan.TicksPerDay);
+            int modifiedDay = (int)(d.Date.Ticks / TimeSpan.TicksPerDay);
+            int today = (int)(now.Date.Ticks / TimeSpan.TicksPerDay);
 
             // today
-            if (modDifferenceDays == daysDifferenceToday)
+            if (modifiedDay == today)
             {
                 return d.ToString("t", culture);
             }
             // within last four days
-            else if (modDifferenceDays > daysDifferenceToday - 4)
+            else if (modifiedDay > today - 4)
             {
                 return d.ToString("ddd", culture);
             }
