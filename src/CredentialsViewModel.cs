@@ -92,11 +92,6 @@ namespace MetroNote
                 this.token = isoSettings[SETTING_TOKEN].ToString();
             }
 
-            if (isoSettings.Contains(SETTING_TOKEN))
-            {
-                this.token = isoSettings[SETTING_TOKEN].ToString();
-            }
-
             if (isoSettings.Contains(SETTING_TOKEN_CREATE_DATE))
             {
                 this.tokenCreateTime = DateTime.Parse(isoSettings[SETTING_TOKEN_CREATE_DATE].ToString());
