@@ -67,7 +67,6 @@ namespace MetroNote
 	    /// </summary>
 	    private void webClient_OpenWriteCompleted(object sender, OpenWriteCompletedEventArgs e)
 	    {
-		string action = (string) e.UserState;
 	        if (e.Error == null) {
         	    Stream stream = e.Result;
 	            if (stream.CanRead)
@@ -75,7 +74,7 @@ namespace MetroNote
 	                stream.Position = 0;
 	                using (StreamReader reader = new StreamReader(stream))
 	                {
-	                    string uploadingString = reader.ReadToEnd();
+	                    reader.ReadToEnd();
 	                
 	                }
 	            }
@@ -97,40 +96,40 @@ namespace MetroNote
 	            if (stream.CanRead)
 	            {
 			if (action == indexAction) {
-				    NoteIndex ni = (NoteIndex) noteIndexSerializer.ReadObject(stream);
+				    noteIndexSerializer.ReadObject(stream);
 
 			} else if (action == getNoteAction) {
-				 Note n = (Note) noteSerializer.ReadObject(stream);
+				 noteSerializer.ReadObject(stream);
 
 				IsolatedStorageFile fileStore = IsolatedStorageFile.GetUserStoreForApplication();
-				 using (var streamWriter = new IsolatedStorageFileStream("notes\\myfile.txt", FileMode.Create, fileStore))
+				 using (var fileStream = new IsolatedStorageFileStream("notes\\myfile.txt", FileMode.Create, fileStore))
 				 {
-		                     using (StreamWriter w = new StreamWriter(streamWriter))
+		                     using (StreamWriter writer = new StreamWriter(fileStream))
         	            		{
 						stream.Position = 0;
-		                    		w.WriteLine("foo");
+		                    		writer.WriteLine("foo");
                	     			}
 				}
 
-				 using (var streamReader = new IsolatedStorageFileStream("notes\\myfile.txt", FileMode.Open, fileStore))
+				 using (var fileStream = new IsolatedStorageFileStream("notes\\myfile.txt", FileMode.Open, fileStore))
 				 {
-		                     using (StreamReader w = new StreamReader(streamReader))
+		                     using (StreamReader reader = new StreamReader(fileStream))
         	            		{
-		                    		w.ReadLine();
+		                    		reader.ReadLine();
                	     			}
 				}
 
 				string[] filenames = fileStore.GetFileNames("notes\\*");
 				int found = 0;
-				foreach (var i in filenames) 
+				foreach (var fileName in filenames) 
 				{
 				    try {
-					using (var streamReader = new IsolatedStorageFileStream("notes" + "\\" + i, FileMode.Open, fileStore))
+					using (var fileStream = new IsolatedStorageFileStream("notes" + "\\" + fileName, FileMode.Open, fileStore))
 					 {
 
-			                    using (StreamReader r = new StreamReader(streamReader))
+			                    using (StreamReader reader = new StreamReader(fileStream))
 	        	            		{
-			                    		r.ReadLine(); 
+			                    		reader.ReadLine(); 
 							found++;
 					}
 				     }
